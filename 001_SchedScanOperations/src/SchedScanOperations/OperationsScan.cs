@@ -1,10 +1,10 @@
 using System;
 using System.Data.SqlClient;
-using LANDETRO.AppFramework.Main;
-using LANDETRO.AppFramework.Common;
-using LANDETRO.AppFramework.ExAppFramework;
+using LandetroAppFramework;
+using LandetroAppFramework.UI;
+using gfiappframeworkex;
 using NorveRio;
-using SSMonitor;
+using SSMonitorNS;
 
 namespace SchedScanOperations {
     /// <summary>

@@ -321,6 +321,7 @@ namespace SchedScanOperations
                 {
                     LANDETROLog.LogInfo("Lnsscomm.exe process exists. Forced registration is required.");
                     this.timerForcedRegistration.Enabled = true;
+                    this.forcedRegistrationPeriod = true;
                     StartSSMonThread();
                 }
             }
@@ -461,7 +462,6 @@ namespace SchedScanOperations
                 if (remediationId == 0)
                 {
                     li.SubItems[6].Text = Properties.Resources.IDS_YesNoAction;
-                    listViewAllScans.Items[index] = li;
 
                     LANDETROLog.LogInfo("An autoremediation text changed to no action");
                 }
@@ -473,14 +473,12 @@ namespace SchedScanOperations
                     Font font = new Font(li.SubItems[5].Font, FontStyle.Underline);
                     li.SubItems[6].Font = font;
                     li.SubItems[6].ForeColor = Color.Blue;
-                    listViewAllScans.Items[index] = li;
 
                     TScanObject tso = (TScanObject)li.Tag;
                     // The ID is stored in the row's TScanObject, and li.Tag is assigned again
                     // afterwards. GoToRemediation reads it from there, and 0 means no link.
                     tso.associatedRemediationID = remediationId;
                     li.Tag = tso;
-                    listViewAllScans.Items[index] = li;
                     LANDETROLog.LogInfo("An autoremediation link enabled");
                 }
             }
@@ -1079,7 +1077,6 @@ namespace SchedScanOperations
                 li1.SubItems[5].Font = font;
                 li1.SubItems[5].ForeColor = Color.Blue;
 
-                listViewAllScans.Items[position] = li1;
                 listViewAllScans.Update();
 
                 return;

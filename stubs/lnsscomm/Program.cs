@@ -1,0 +1,265 @@
+// Stand-in for the scan engine (lnsscomm). It runs one simulated scheduled scan (no network
+// traffic): it adds the session to the database, tells the console page through the page's
+// named pipe, serves the monitors that SSMonitor connects (wire format at the top of
+// 002_NativeInterop/src/NativeInterop/Module1.cs), reports progress, errors and the session's end,
+// and stops at a monitor's stop request.
+//
+//   mono lnsscomm.exe TARGET [--machines N] [--profile NAME] [--fail I[:COUNT]]... [--pace MS]
+//                            [--wait MS] [--autoremediation]
+//
+// Machine I (1..N) named by --fail reports COUNT errors (default 1); COUNT 0 reports a network
+// discovery error (IP "N/A"). --pace is the time per machine, --wait the time spent waiting first.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Pipes;
+using System.Threading;
+using LsapiDotnet;
+using Mono.Data.Sqlite;
+
+namespace lnsscomm
+{
+    public static class Program
+    {
+        private const int ID_SCAN_INFO_STATUS = 0;
+        private const int ID_SCAN_INFO_SESSION_ENDED = 122;
+        private const int ID_INFO_ERRORS = 166;
+
+        private static readonly List<BinaryWriter> monitors = new List<BinaryWriter>();
+        private static int session;
+        private static volatile bool stopRequested;
+
+        public static int Main(string[] args)
+        {
+            if (args.Length == 0)
+            {
+                Console.Error.WriteLine("usage: lnsscomm.exe TARGET [--machines N] [--profile NAME] [--fail I[:COUNT]]... [--pace MS] [--wait MS] [--autoremediation]");
+                return 2;
+            }
+            string target = args[0], profile = "Full Scan";
+            int machines = 3, pace = 1000, wait = 3000, autoremediation = 0;
+            Dictionary<int, int> failing = new Dictionary<int, int>();
+            for (int i = 1; i < args.Length; i++)
+            {
+                switch (args[i])
+                {
+                    case "--machines": machines = int.Parse(args[++i]); break;
+                    case "--profile": profile = args[++i]; break;
+                    case "--pace": pace = int.Parse(args[++i]); break;
+                    case "--wait": wait = int.Parse(args[++i]); break;
+                    case "--autoremediation": autoremediation = 1; break;
+                    case "--fail":
+                        string[] fail = args[++i].Split(':');
+                        failing[int.Parse(fail[0])] = fail.Length > 1 ? int.Parse(fail[1]) : 1;
+                        break;
+                    default: Console.Error.WriteLine("unknown option {0}", args[i]); return 2;
+                }
+            }
+
+            string prefix = BrandingLsapi.LoadBrandingString(6) + "_" + BrandingLsapi.LoadBrandingString(8) + "." + BrandingLsapi.LoadBrandingString(9);
+            Thread server = new Thread(delegate() { Serve(prefix + "_ssmonitor"); });
+            server.IsBackground = true;
+            server.Start();
+
+            long scansId = AddSession(target, profile, autoremediation);
+            Console.WriteLine("session {0}", session);
+            NotifyPage(prefix + "_monitor_ss");
+
+            for (int waited = 0; waited < wait && !stopRequested; waited += 250)
+            {
+                Report(ID_SCAN_INFO_STATUS, 0, machines, -2, "");
+                Sleep(250);
+            }
+            int done = 0;
+            Report(ID_SCAN_INFO_STATUS, 0, Progress(done, machines), machines * pace / 1000, "");
+            for (; done < machines && !stopRequested; )
+            {
+                Sleep(pace);
+                if (stopRequested)
+                {
+                    break;
+                }
+                done++;
+                int count;
+                if (failing.TryGetValue(done, out count))
+                {
+                    Report(ID_INFO_ERRORS, count, Progress(done, machines), 0, count == 0 ? "N/A" : "127.0.0." + done);
+                }
+                Report(ID_SCAN_INFO_STATUS, 0, Progress(done, machines), (machines - done) * pace / 1000, "");
+            }
+            Report(ID_SCAN_INFO_SESSION_ENDED, 0, Progress(done, machines), 0, "");
+            WriteResults(scansId, done, machines, failing);
+            Console.WriteLine(stopRequested ? "stopped {0}/{1}" : "completed {0}/{1}", done, machines);
+            // Leaves the monitors time to read the last report.
+            Thread.Sleep(1500);
+            return 0;
+        }
+
+        private static int Progress(int done, int total)
+        {
+            return done * 65536 + total;
+        }
+
+        private static void Sleep(int milliseconds)
+        {
+            for (int slept = 0; slept < milliseconds && !stopRequested; slept += 50)
+            {
+                Thread.Sleep(50);
+            }
+        }
+
+        private static SqliteConnection OpenDatabase()
+        {
+            return StatisticsUI.GenericDbConnection.Open(new CRMIMODULELib.DbConfigClass().GetConnectionString(""));
+        }
+
+        private static long AddSession(string target, string profile, int autoremediation)
+        {
+            using (SqliteConnection db = OpenDatabase())
+            using (SqliteCommand command = db.CreateCommand())
+            {
+                command.CommandText = "INSERT INTO Scans (Session, ScanTarget, Profile, CreatedOn, ScansEnded, ScheduledScan, " +
+                    "AutoremediationEnabled_MissingPatches, AutoremediationEnabled_MissingServicePacks, AutoremediationEnabled_UninstallApplications) " +
+                    "SELECT IFNULL(MAX(Session), 0) + 1, @target, @profile, @createdOn, 0, 1, @ar, @ar, @ar FROM Scans; " +
+                    "SELECT ScansID, Session FROM Scans WHERE ScansID = last_insert_rowid();";
+                command.Parameters.AddWithValue("@target", target);
+                command.Parameters.AddWithValue("@profile", profile);
+                command.Parameters.AddWithValue("@createdOn", DateTime.Now.ToOADate() + 2415018.5);
+                command.Parameters.AddWithValue("@ar", autoremediation);
+                using (SqliteDataReader reader = command.ExecuteReader())
+                {
+                    reader.Read();
+                    session = Convert.ToInt32(reader[1]);
+                    return Convert.ToInt64(reader[0]);
+                }
+            }
+        }
+
+        /// <summary>
+        /// A Scan row for each machine scanned, its Errors rows, and a Cache_NDE_ row for each network
+        /// discovery error. A completed scan is marked ended.
+        /// </summary>
+        private static void WriteResults(long scansId, int done, int machines, Dictionary<int, int> failing)
+        {
+            using (SqliteConnection db = OpenDatabase())
+            {
+                for (int machine = 1; machine <= done; machine++)
+                {
+                    int count;
+                    failing.TryGetValue(machine, out count);
+                    Execute(db, "INSERT INTO Scan (ScansID) VALUES (@id)", scansId);
+                    for (int error = 0; error < count; error++)
+                    {
+                        Execute(db, "INSERT INTO Errors (ScanID) VALUES (last_insert_rowid())", 0);
+                    }
+                    if (failing.ContainsKey(machine) && count == 0)
+                    {
+                        Execute(db, "INSERT INTO Cache (ScansID, Name) VALUES (@id, 'Cache_NDE_" + machine + "')", scansId);
+                    }
+                }
+                Execute(db, "UPDATE Scans SET ScansEnded = 1 WHERE ScansID = @id", done == machines ? scansId : -1);
+            }
+        }
+
+        private static void Execute(SqliteConnection db, string sql, long id)
+        {
+            using (SqliteCommand command = db.CreateCommand())
+            {
+                command.CommandText = sql;
+                command.Parameters.AddWithValue("@id", id);
+                command.ExecuteNonQuery();
+            }
+        }
+
+        /// <summary>
+        /// Writes the session to the page's pipe and reads back its echo.
+        /// </summary>
+        private static void NotifyPage(string pipeName)
+        {
+            try
+            {
+                using (NamedPipeClientStream pipe = new NamedPipeClientStream(".", pipeName, PipeDirection.InOut))
+                {
+                    pipe.Connect(3000);
+                    pipe.Write(BitConverter.GetBytes(session), 0, 4);
+                    byte[] echo = new byte[4];
+                    pipe.Read(echo, 0, 4);
+                }
+            }
+            catch (Exception ex)
+            {
+                Console.Error.WriteLine("No console page is listening on {0}: {1}", pipeName, ex.Message);
+            }
+        }
+
+        private static void Serve(string channelName)
+        {
+            while (true)
+            {
+                NamedPipeServerStream pipe = new NamedPipeServerStream(channelName, PipeDirection.InOut, NamedPipeServerStream.MaxAllowedServerInstances);
+                pipe.WaitForConnection();
+                Thread listener = new Thread(Listen);
+                listener.IsBackground = true;
+                listener.Start(pipe);
+            }
+        }
+
+        private static void Listen(object pipe)
+        {
+            BinaryReader reader = new BinaryReader((Stream)pipe);
+            BinaryWriter writer = new BinaryWriter((Stream)pipe);
+            try
+            {
+                while (true)
+                {
+                    int command = reader.ReadInt32(), value = reader.ReadInt32();
+                    if (command == 1)
+                    {
+                        lock (monitors) monitors.Add(writer);
+                    }
+                    else if (command == 2 && value == session)
+                    {
+                        Console.WriteLine("stop requested for session {0}", value);
+                        stopRequested = true;
+                    }
+                }
+            }
+            catch (IOException)
+            {
+            }
+            lock (monitors) monitors.Remove(writer);
+        }
+
+        private static void Report(int idInfo, int count, int progressOverall, int estimatedTime, string ip)
+        {
+            lock (monitors)
+            {
+                foreach (BinaryWriter writer in monitors.ToArray())
+                {
+                    try
+                    {
+                        writer.Write(session);
+                        writer.Write(idInfo);
+                        writer.Write(count);
+                        writer.Write(0);
+                        writer.Write(progressOverall);
+                        writer.Write(0);
+                        writer.Write(estimatedTime);
+                        writer.Write(0);
+                        writer.Write(0);
+                        writer.Write((byte)0);
+                        writer.Write((byte)0);
+                        writer.Write(ip);
+                        writer.Write("");
+                        writer.Write("");
+                        writer.Flush();
+                    }
+                    catch (IOException)
+                    {
+                        monitors.Remove(writer);
+                    }
+                }
+            }
+        }
+    }
+}

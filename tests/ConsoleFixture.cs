@@ -1,0 +1,291 @@
+// Runs the console stand-in with the page on its own UI thread, as the console starts it, over a
+// fresh data folder; the requests the page sends are read from the console's standard output.
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using LandetroAppFramework;
+using ManagementConsole;
+using Mono.Data.Sqlite;
+using SchedScanOperations;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace SchedScan.Tests
+{
+    [CollectionDefinition("console")]
+    public class ConsoleCollection : ICollectionFixture<ConsoleFixture>
+    {
+    }
+
+    public class ConsoleFixture : IDisposable
+    {
+        public static readonly string Bin = Path.GetDirectoryName(typeof(ConsoleForm).Assembly.Location);
+        public readonly string Data = Path.Combine(Path.GetTempPath(), "schedscan-tests-" + Guid.NewGuid().ToString("N"));
+        private readonly StringWriter output = new StringWriter();
+        public ConsoleForm Form;
+
+        public ConsoleFixture()
+        {
+            Environment.SetEnvironmentVariable("SCHEDSCAN_DATA", Data);
+            Console.SetOut(TextWriter.Synchronized(output));
+            Form = Open();
+        }
+
+        /// <summary>
+        /// Starts a console on a new UI thread and waits until it has shown its page.
+        /// </summary>
+        public static ConsoleForm Open()
+        {
+            ConsoleForm form = null;
+            Exception failure = null;
+            ManualResetEvent shown = new ManualResetEvent(false);
+            Thread ui = new Thread(delegate()
+            {
+                try
+                {
+                    form = new ConsoleForm(Path.Combine(Bin, "SchedScanOperations.dll"));
+                    form.Shown += delegate { shown.Set(); };
+                    Application.Run(form);
+                }
+                catch (Exception ex)
+                {
+                    failure = ex;
+                    shown.Set();
+                }
+            });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.IsBackground = true;
+            ui.Start();
+            Assert.True(shown.WaitOne(30000), "the console did not show its page");
+            Assert.Null(failure);
+            return form;
+        }
+
+        public SchedScanOperations.SchedScan Page
+        {
+            get { return (SchedScanOperations.SchedScan)Form.Framework.Pages[0]; }
+        }
+
+        public string Output
+        {
+            get { lock (output) return output.ToString(); }
+        }
+
+        public T Ui<T>(Func<T> func)
+        {
+            return (T)Form.Invoke(func);
+        }
+
+        public void Ui(Action action)
+        {
+            Form.Invoke(action);
+        }
+
+        /// <summary>
+        /// A private member of the page, as the page's own code sees it.
+        /// </summary>
+        public T Field<T>(string name)
+        {
+            return (T)typeof(SchedScanOperations.SchedScan).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Page);
+        }
+
+        public object Call(string method, params object[] args)
+        {
+            return Ui(() => typeof(SchedScanOperations.SchedScan).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Page, args));
+        }
+
+        public ListView List
+        {
+            get { return Field<ListView>("listViewAllScans"); }
+        }
+
+        public string[] Row(int index)
+        {
+            return Ui(() => List.Items[index].SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text).ToArray());
+        }
+
+        public int RowCount
+        {
+            get { return Ui(() => List.Items.Count); }
+        }
+
+        public int IndexOfSession(int session)
+        {
+            return Ui(() => List.Items.Cast<ListViewItem>().Select(i => ((TScanObject)i.Tag).scanSession).ToList().IndexOf(session));
+        }
+
+        /// <summary>
+        /// Types one request on the console's input, as another module sends it.
+        /// </summary>
+        public void Type(string line)
+        {
+            Ui(() => Form.Deliver(line));
+        }
+
+        /// <summary>
+        /// Clicks an action link of the page.
+        /// </summary>
+        public void Click(string linkName)
+        {
+            LinkLabel link = Field<LinkLabel>(linkName);
+            Form.BeginInvoke((MethodInvoker)delegate
+            {
+                typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
+            });
+            Ui(() => 0);
+        }
+
+        /// <summary>
+        /// Presses the mouse on a cell of the scan list.
+        /// </summary>
+        public void ClickCell(int row, int column)
+        {
+            Ui(() =>
+            {
+                System.Drawing.Rectangle bounds = List.Items[row].SubItems[column].Bounds;
+                typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(List,
+                    new object[] { new MouseEventArgs(MouseButtons.Left, 1, bounds.X + 5, bounds.Y + bounds.Height / 2, 0) });
+            });
+        }
+
+        public void Select(params int[] rows)
+        {
+            Ui(() =>
+            {
+                List.SelectedIndices.Clear();
+                foreach (int row in rows)
+                {
+                    List.SelectedIndices.Add(row);
+                }
+            });
+        }
+
+        /// <summary>
+        /// Waits for the modal form of the given type, and lets the action answer it on the UI thread.
+        /// </summary>
+        public void Answer(Func<Form, bool> isDialog, Action<Form> answer)
+        {
+            Form dialog = null;
+            WaitFor(() => (dialog = Ui(() => Application.OpenForms.Cast<Form>().FirstOrDefault(isDialog))) != null, "the dialog to open");
+            Ui(() => answer(dialog));
+        }
+
+        public void AnswerMessageBox(string button)
+        {
+            Answer(f => f.GetType().Name.Contains("MessageBox"), f => Descendants(f).OfType<Button>().First(b => b.Text.Replace("&", "") == button).PerformClick());
+        }
+
+        public static IEnumerable<Control> Descendants(Control control)
+        {
+            foreach (Control child in control.Controls)
+            {
+                yield return child;
+                foreach (Control grandChild in Descendants(child))
+                {
+                    yield return grandChild;
+                }
+            }
+        }
+
+        public void WaitFor(Func<bool> condition, string what, int milliseconds = 30000)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                Assert.True(watch.ElapsedMilliseconds < milliseconds, "timed out waiting for " + what);
+                Thread.Sleep(100);
+            }
+        }
+
+        public string Log
+        {
+            get
+            {
+                string path = Path.Combine(Data, "lanss_v9_dashboard.csv");
+                return File.Exists(path) ? File.ReadAllText(path) : "";
+            }
+        }
+
+        public void Setting(string value)
+        {
+            File.WriteAllText(Path.Combine(Data, "schedscan.config"), "NumberOfOldScansToLoad=" + value + "\n");
+        }
+
+        public SqliteConnection Database()
+        {
+            return StatisticsUI.GenericDbConnection.Open(new CRMIMODULELib.DbConfigClass().GetConnectionString(""));
+        }
+
+        /// <summary>
+        /// Empties the scan tables.
+        /// </summary>
+        public void ClearScans()
+        {
+            using (SqliteConnection db = Database())
+            using (SqliteCommand command = db.CreateCommand())
+            {
+                command.CommandText = "DELETE FROM Errors; DELETE FROM Scan; DELETE FROM Cache; DELETE FROM Scans;";
+                command.ExecuteNonQuery();
+            }
+        }
+
+        /// <summary>
+        /// Adds a past scan with its errors and cache rows, created the given days ago.
+        /// </summary>
+        public void AddScan(int session, string target, double daysAgo, int ended = 1, int errors = 0, string[] cache = null, int scheduled = 1, int autoremediation = 0)
+        {
+            using (SqliteConnection db = Database())
+            {
+                long scansId = Insert(db, "INSERT INTO Scans (Session, ScanTarget, Profile, CreatedOn, ScansEnded, ScheduledScan, AutoremediationEnabled_MissingPatches, " +
+                    "AutoremediationEnabled_MissingServicePacks, AutoremediationEnabled_UninstallApplications) VALUES (@a, @b, 'Full Scan', @c, @d, @e, @f, 0, 0)",
+                    session, target, DateTime.Now.AddDays(-daysAgo).ToOADate() + 2415018.5, ended, scheduled, autoremediation);
+                long scanId = Insert(db, "INSERT INTO Scan (ScansID) VALUES (@a)", scansId);
+                for (int i = 0; i < errors; i++)
+                {
+                    Insert(db, "INSERT INTO Errors (ScanID) VALUES (@a)", scanId);
+                }
+                foreach (string name in cache ?? new string[0])
+                {
+                    Insert(db, "INSERT INTO Cache (ScansID, Name) VALUES (@a, @b)", scansId, name);
+                }
+            }
+        }
+
+        private static long Insert(SqliteConnection db, string sql, params object[] values)
+        {
+            using (SqliteCommand command = db.CreateCommand())
+            {
+                command.CommandText = sql + "; SELECT last_insert_rowid();";
+                for (int i = 0; i < values.Length; i++)
+                {
+                    command.Parameters.AddWithValue("@" + (char)('a' + i), values[i]);
+                }
+                return Convert.ToInt64(command.ExecuteScalar());
+            }
+        }
+
+        /// <summary>
+        /// Runs the scan engine stand-in beside the console.
+        /// </summary>
+        public Process StartEngine(string arguments)
+        {
+            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(Bin, "lnsscomm.exe") + "\" " + arguments);
+            info.UseShellExecute = false;
+            info.RedirectStandardOutput = true;
+            Process engine = Process.Start(info);
+            return engine;
+        }
+
+        public void Dispose()
+        {
+            Ui(() => Form.Close());
+        }
+    }
+}
