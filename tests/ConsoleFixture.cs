@@ -134,11 +134,34 @@ namespace SchedScan.Tests
         public void Click(string linkName)
         {
             LinkLabel link = Field<LinkLabel>(linkName);
-            Form.BeginInvoke((MethodInvoker)delegate
-            {
-                typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
-            });
+            Post(() => typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) }));
+        }
+
+        /// <summary>
+        /// Clicks a menu item of the page.
+        /// </summary>
+        public void ClickMenu(string itemName)
+        {
+            ToolStripMenuItem item = Field<ToolStripMenuItem>(itemName);
+            Ui(() => OpenMenu((ContextMenuStrip)item.Owner));
+            Post(() => item.PerformClick());
+        }
+
+        /// <summary>
+        /// Raises the menu's Opening, as showing it does.
+        /// </summary>
+        public static void OpenMenu(ContextMenuStrip menu)
+        {
+            typeof(ToolStripDropDown).GetMethod("OnOpening", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(menu, new object[] { new System.ComponentModel.CancelEventArgs() });
+        }
+
+        /// <summary>
+        /// Runs the action on the UI thread without waiting for a dialog that it opens.
+        /// </summary>
+        public void Post(Action action)
+        {
+            Form.BeginInvoke(action);
             Ui(() => 0);
         }
 
@@ -276,11 +299,43 @@ namespace SchedScan.Tests
         /// </summary>
         public Process StartEngine(string arguments)
         {
-            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(Bin, "lnsscomm.exe") + "\" " + arguments);
+            return Run("lnsscomm", arguments, null, Data);
+        }
+
+        /// <summary>
+        /// Runs a program of bin/, an assembly under Mono; a temporary folder of its own keeps its pipes apart.
+        /// </summary>
+        public static Process Run(string program, string arguments, string temporaryFolder, string dataFolder)
+        {
+            string path = Path.Combine(Bin, program);
+            ProcessStartInfo info = program.EndsWith(".exe") ? new ProcessStartInfo("mono", "\"" + path + "\" " + arguments) : new ProcessStartInfo(path, arguments);
             info.UseShellExecute = false;
             info.RedirectStandardOutput = true;
-            Process engine = Process.Start(info);
-            return engine;
+            info.RedirectStandardError = true;
+            info.RedirectStandardInput = true;
+            if (temporaryFolder != null)
+            {
+                info.EnvironmentVariables["TMPDIR"] = temporaryFolder;
+            }
+            info.EnvironmentVariables["SCHEDSCAN_DATA"] = dataFolder;
+            return Process.Start(info);
+        }
+
+        /// <summary>
+        /// Reads the session number that the engine prints first.
+        /// </summary>
+        public static int Session(Process engine)
+        {
+            return int.Parse(engine.StandardOutput.ReadLine().Split(' ')[1]);
+        }
+
+        public static void End(Process process)
+        {
+            if (!process.HasExited)
+            {
+                process.Kill();
+                process.WaitForExit();
+            }
         }
 
         public void Dispose()
