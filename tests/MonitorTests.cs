@@ -49,12 +49,19 @@ namespace SchedScan.Tests
         [Fact]
         public void EngineReportsBecomeALiveRowUntilCompleted()
         {
-            using (Process engine = console.StartEngine("lab-pcs --machines 4 --fail 2:2 --fail 3:0 --pace 800 --wait 2500"))
+            WithEngine("lab-pcs --machines 4 --fail 2:2 --fail 3:0 --pace 800 --wait 2500", WatchLiveRow);
+        }
+
+        /// <summary>
+        /// Runs the engine beside the console while the check watches its session.
+        /// </summary>
+        private void WithEngine(string arguments, Action<Process, int> check)
+        {
+            using (Process engine = console.StartEngine(arguments))
             {
-                int session = ConsoleFixture.Session(engine);
                 try
                 {
-                    WatchLiveRow(engine, session);
+                    check(engine, ConsoleFixture.Session(engine));
                 }
                 finally
                 {
@@ -65,7 +72,6 @@ namespace SchedScan.Tests
 
         private void WatchLiveRow(Process engine, int session)
         {
-
             console.WaitFor(() => Status(session) == "Waiting", "Waiting");
             Assert.Equal(0, console.IndexOfSession(session));
             string[] row = console.Row(0);
@@ -115,18 +121,7 @@ namespace SchedScan.Tests
         [Fact]
         public void StopSelectedScanEndsStoppedInTheEngineAndTheList()
         {
-            using (Process engine = console.StartEngine("stop-me --machines 30 --pace 400 --wait 500"))
-            {
-                int session = ConsoleFixture.Session(engine);
-                try
-                {
-                    StopRow(engine, session);
-                }
-                finally
-                {
-                    ConsoleFixture.End(engine);
-                }
-            }
+            WithEngine("stop-me --machines 30 --pace 400 --wait 500", StopRow);
         }
 
         private void StopRow(Process engine, int session)

@@ -87,7 +87,7 @@ namespace SchedScan.Tests
             Assert.Equal(new[] { "unfinished", "Full Scan", "Incomplete", "N/A", "0 errors", "No" }, console.Row(1).Where((t, i) => i != 2).ToArray());
             Assert.Equal(new[] { 1, 2 }, console.Ui(() => console.List.Items.Cast<ListViewItem>().Select(i => i.ImageIndex).ToArray()));
             Assert.Equal(new[] { true, false }, console.Ui(() => console.List.Items.Cast<ListViewItem>().Select(i => i.SubItems[5].ForeColor == System.Drawing.Color.Blue).ToArray()));
-            Assert.True(console.Ui(() => console.List.Items[0].SubItems[5].Font.Underline));
+            Assert.True(console.Ui(() => console.List.Items[0].SubItems[5].Font.Underline && !console.List.Items[0].UseItemStyleForSubItems));
         }
 
         [Fact]

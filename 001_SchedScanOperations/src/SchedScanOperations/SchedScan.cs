@@ -542,6 +542,7 @@ namespace SchedScanOperations
             foreach (DataRow dr in dt.Rows)
             {
                 ListViewItem item = new ListViewItem(dr["SCANTARGET"].ToString());
+                item.UseItemStyleForSubItems = false;
                 item.SubItems.Add(dr["PROFILE"].ToString());
                 item.SubItems.Add(dr["CREATEDON"].ToString());
                 // The flags are compared as strings, so only a value whose text is "1" counts as
@@ -1026,6 +1027,7 @@ namespace SchedScanOperations
 
                     LANDETROLog.LogInfo("OperateMessage - New scheduled scan {0} with session ID {1} received...", strTarget, p_scanMsg.scanSession);
                     ListViewItem li = new ListViewItem(strTarget);
+                    li.UseItemStyleForSubItems = false;
                     li.SubItems.Add(strProfile);
                     li.SubItems.Add(strCreatedOn);
                     li.SubItems.Add(strStatus);
@@ -1157,6 +1159,7 @@ namespace SchedScanOperations
 
                 LANDETROLog.LogInfo("OperateMessage - New scheduled scan {0} with session ID {1} received...", strTarget, p_scanMsg.scanSession);
                 ListViewItem li1 = new ListViewItem(strTarget);
+                li1.UseItemStyleForSubItems = false;
                 li1.SubItems.Add(strProfile);
                 li1.SubItems.Add(strCreatedOn);
                 li1.SubItems.Add(strStatus1);
