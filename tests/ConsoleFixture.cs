@@ -326,7 +326,14 @@ namespace SchedScan.Tests
         /// </summary>
         public static int Session(Process engine)
         {
-            return int.Parse(engine.StandardOutput.ReadLine().Split(' ')[1]);
+            return int.Parse(Line(engine.StandardOutput).Split(' ')[1]);
+        }
+
+        public static string Line(StreamReader reader)
+        {
+            System.Threading.Tasks.Task<string> line = reader.ReadLineAsync();
+            Assert.True(line.Wait(30000), "timed out waiting for the engine");
+            return line.Result;
         }
 
         public static void End(Process process)

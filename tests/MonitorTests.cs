@@ -100,7 +100,7 @@ namespace SchedScan.Tests
             Func<string> read = () => File.Exists(log) ? File.ReadAllText(log) : "";
             Process engine = ConsoleFixture.Run("lnsscomm", "forced --machines 2 --pace 500 --wait 5000", temporary, data);
             int session = ConsoleFixture.Session(engine);
-            Assert.StartsWith("No console page is listening", engine.StandardError.ReadLine());
+            Assert.StartsWith("No console page is listening", ConsoleFixture.Line(engine.StandardError));
             Process host = ConsoleFixture.Run("ManagementConsole.exe", "", temporary, data);
             try
             {

@@ -57,7 +57,11 @@ namespace lnsscomm
             }
 
             string prefix = BrandingLsapi.LoadBrandingString(6) + "_" + BrandingLsapi.LoadBrandingString(8) + "." + BrandingLsapi.LoadBrandingString(9);
-            Thread server = new Thread(delegate() { Serve(prefix + "_ssmonitor"); });
+            // The first instance is made on this thread: Mono can deadlock when two threads first
+            // initialise its culture data at once.
+            string channelName = prefix + "_ssmonitor";
+            NamedPipeServerStream channel = NewChannel(channelName);
+            Thread server = new Thread(delegate() { Serve(channel, channelName); });
             server.IsBackground = true;
             server.Start();
 
@@ -192,15 +196,20 @@ namespace lnsscomm
             }
         }
 
-        private static void Serve(string channelName)
+        private static NamedPipeServerStream NewChannel(string channelName)
+        {
+            return new NamedPipeServerStream(channelName, PipeDirection.InOut, NamedPipeServerStream.MaxAllowedServerInstances);
+        }
+
+        private static void Serve(NamedPipeServerStream pipe, string channelName)
         {
             while (true)
             {
-                NamedPipeServerStream pipe = new NamedPipeServerStream(channelName, PipeDirection.InOut, NamedPipeServerStream.MaxAllowedServerInstances);
                 pipe.WaitForConnection();
                 Thread listener = new Thread(Listen);
                 listener.IsBackground = true;
                 listener.Start(pipe);
+                pipe = NewChannel(channelName);
             }
         }
 
