@@ -92,12 +92,25 @@ namespace SchedScan.Tests
         /// </summary>
         public T Field<T>(string name)
         {
-            return (T)typeof(SchedScanOperations.SchedScan).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Page);
+            return Get<T>(Page, name);
         }
 
         public object Call(string method, params object[] args)
         {
-            return Ui(() => typeof(SchedScanOperations.SchedScan).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Page, args));
+            return Ui(() => CallOn(Page, method, args));
+        }
+
+        public static T Get<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        /// <summary>
+        /// Calls a non-public method of the owner, as its own code or the toolkit does.
+        /// </summary>
+        public static object CallOn(object owner, string method, params object[] args)
+        {
+            return owner.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(owner, args);
         }
 
         public ListView List
@@ -134,8 +147,7 @@ namespace SchedScan.Tests
         public void Click(string linkName)
         {
             LinkLabel link = Field<LinkLabel>(linkName);
-            Post(() => typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) }));
+            Post(() => CallOn(link, "OnLinkClicked", new LinkLabelLinkClickedEventArgs(link.Links[0])));
         }
 
         /// <summary>
@@ -153,7 +165,7 @@ namespace SchedScan.Tests
         /// </summary>
         public static void OpenMenu(ContextMenuStrip menu)
         {
-            typeof(ToolStripDropDown).GetMethod("OnOpening", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(menu, new object[] { new System.ComponentModel.CancelEventArgs() });
+            CallOn(menu, "OnOpening", new System.ComponentModel.CancelEventArgs());
         }
 
         /// <summary>
@@ -173,8 +185,7 @@ namespace SchedScan.Tests
             Ui(() =>
             {
                 System.Drawing.Rectangle bounds = List.Items[row].SubItems[column].Bounds;
-                typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(List,
-                    new object[] { new MouseEventArgs(MouseButtons.Left, 1, bounds.X + 5, bounds.Y + bounds.Height / 2, 0) });
+                CallOn(List, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, bounds.X + 5, bounds.Y + bounds.Height / 2, 0));
             });
         }
 

@@ -37,11 +37,6 @@ namespace SchedScan.Tests
             console.Type("Refresh");
         }
 
-        private static T Get<T>(object owner, string name)
-        {
-            return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-        }
-
         [Fact]
         public void ConsoleShowsHeaderPanelsAndColumnsAndLogs()
         {
@@ -128,11 +123,11 @@ namespace SchedScan.Tests
             console.Click("commonTaskCustomizeView");
             console.Answer(f => f is SchedScanOperations.CustomizeView, dialog =>
             {
-                Assert.True(Get<RadioButton>(dialog, "rbEarlier").Checked);
-                Assert.Equal(30, Get<NumericUpDown>(dialog, "numericEarlier").Value);
-                Get<RadioButton>(dialog, "rbOnlyLastX").Checked = true;
-                Get<NumericUpDown>(dialog, "numericLast").Value = 1;
-                Get<Button>(dialog, "btnOk").PerformClick();
+                Assert.True(ConsoleFixture.Get<RadioButton>(dialog, "rbEarlier").Checked);
+                Assert.Equal(30, ConsoleFixture.Get<NumericUpDown>(dialog, "numericEarlier").Value);
+                ConsoleFixture.Get<RadioButton>(dialog, "rbOnlyLastX").Checked = true;
+                ConsoleFixture.Get<NumericUpDown>(dialog, "numericLast").Value = 1;
+                ConsoleFixture.Get<Button>(dialog, "btnOk").PerformClick();
             });
 
             console.WaitFor(() => console.Output.Substring(mark).Contains("request idOperationsScans idOperationsDeploys ReqLinks"), "ReqLinks");
@@ -151,9 +146,9 @@ namespace SchedScan.Tests
             console.ClickMenu("mniCustomizeViewDlg");
             console.Answer(f => f is SchedScanOperations.CustomizeView, dialog =>
             {
-                Assert.True(Get<RadioButton>(dialog, "rbAll").Checked);
-                Get<RadioButton>(dialog, "rbOnlyLastX").Checked = true;
-                Get<Button>(dialog, "btnCancel").PerformClick();
+                Assert.True(ConsoleFixture.Get<RadioButton>(dialog, "rbAll").Checked);
+                ConsoleFixture.Get<RadioButton>(dialog, "rbOnlyLastX").Checked = true;
+                ConsoleFixture.Get<Button>(dialog, "btnCancel").PerformClick();
             });
 
             console.WaitFor(() => console.Ui(() => !Application.OpenForms.OfType<SchedScanOperations.CustomizeView>().Any()), "the dialog to close");
@@ -176,12 +171,8 @@ namespace SchedScan.Tests
         {
             ManagementConsole.ConsoleForm second = ConsoleFixture.Open();
             SchedScanOperations.SchedScan page = (SchedScanOperations.SchedScan)second.Framework.Pages[0];
-            FieldInfo monitor = typeof(SchedScanOperations.SchedScan).GetField("ssMonThread", BindingFlags.NonPublic | BindingFlags.Instance);
-            second.Invoke((MethodInvoker)delegate
-            {
-                typeof(SchedScanOperations.SchedScan).GetMethod("StartSSMonThread", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(page, null);
-            });
-            Thread thread = (Thread)monitor.GetValue(page);
+            second.Invoke((MethodInvoker)(() => ConsoleFixture.CallOn(page, "StartSSMonThread")));
+            Thread thread = ConsoleFixture.Get<Thread>(page, "ssMonThread");
             Assert.True(thread.IsAlive);
 
             second.Invoke((MethodInvoker)second.Close);

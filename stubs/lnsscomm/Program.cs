@@ -161,7 +161,10 @@ namespace lnsscomm
                         Execute(db, "INSERT INTO Cache (ScansID, Name) VALUES (@id, 'Cache_NDE_" + machine + "')", scansId);
                     }
                 }
-                Execute(db, "UPDATE Scans SET ScansEnded = 1 WHERE ScansID = @id", done == machines ? scansId : -1);
+                if (done == machines)
+                {
+                    Execute(db, "UPDATE Scans SET ScansEnded = 1 WHERE ScansID = @id", scansId);
+                }
             }
         }
 

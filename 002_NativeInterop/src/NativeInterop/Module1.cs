@@ -35,7 +35,7 @@ namespace NativeInterop
             *(int*)s = 0;
         }
 
-        internal static string ChannelName()
+        private static string ChannelName()
         {
             return BrandingLsapi.LoadBrandingString(6) + "_" + BrandingLsapi.LoadBrandingString(8) + "." +
                    BrandingLsapi.LoadBrandingString(9) + "_ssmonitor";
