@@ -308,9 +308,9 @@ namespace SchedScan.Tests
         /// <summary>
         /// Runs the scan engine stand-in beside the console.
         /// </summary>
-        public Process StartEngine(string arguments)
+        public Process StartEngine()
         {
-            return Run("lnsscomm", arguments, null, Data);
+            return Run("lnsscomm", "", null, Data);
         }
 
         /// <summary>
@@ -333,11 +333,18 @@ namespace SchedScan.Tests
         }
 
         /// <summary>
-        /// Reads the session number that the engine prints first.
+        /// Types a scan into the engine and reads the session number that it prints, past the lines of
+        /// other sessions.
         /// </summary>
-        public static int Session(Process engine)
+        public static int Scan(Process engine, string scan)
         {
-            return int.Parse(Line(engine.StandardOutput).Split(' ')[1]);
+            engine.StandardInput.WriteLine(scan);
+            string[] words;
+            do
+            {
+                words = Line(engine.StandardOutput).Split(' ');
+            } while (words.Length != 2);
+            return int.Parse(words[1]);
         }
 
         public static string Line(StreamReader reader)

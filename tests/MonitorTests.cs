@@ -49,19 +49,27 @@ namespace SchedScan.Tests
         [Fact]
         public void EngineReportsBecomeALiveRowUntilCompleted()
         {
-            WithEngine("lab-pcs --machines 4 --fail 2:2 --fail 3:0 --pace 800 --wait 2500", WatchLiveRow);
+            WithEngine(WatchLiveRow, "lab-pcs --machines 4 --fail 2:2 --fail 3:0 --pace 800 --wait 2500");
         }
 
         /// <summary>
-        /// Runs the engine beside the console while the check watches its session.
+        /// Runs the engine beside the console, types the scans into it a second apart, and lets the
+        /// check watch their sessions.
         /// </summary>
-        private void WithEngine(string arguments, Action<Process, int> check)
+        private void WithEngine(Action<Process, int[]> check, params string[] scans)
         {
-            using (Process engine = console.StartEngine(arguments))
+            using (Process engine = console.StartEngine())
             {
                 try
                 {
-                    check(engine, ConsoleFixture.Session(engine));
+                    int[] sessions = new int[scans.Length];
+                    for (int i = 0; i < scans.Length; i++)
+                    {
+                        Thread.Sleep(i == 0 ? 0 : 1000);
+                        sessions[i] = ConsoleFixture.Scan(engine, scans[i]);
+                    }
+                    engine.StandardInput.Close();
+                    check(engine, sessions);
                 }
                 finally
                 {
@@ -70,8 +78,9 @@ namespace SchedScan.Tests
             }
         }
 
-        private void WatchLiveRow(Process engine, int session)
+        private void WatchLiveRow(Process engine, int[] sessions)
         {
+            int session = sessions[0];
             console.WaitFor(() => Status(session) == "Waiting", "Waiting");
             Assert.Equal(0, console.IndexOfSession(session));
             string[] row = console.Row(0);
@@ -92,20 +101,43 @@ namespace SchedScan.Tests
         }
 
         [Fact]
+        public void TwoScansAtOnceGoLiveEachWithItsOwnErrorsUntilTheLastEnds()
+        {
+            WithEngine(WatchTwoRows, "first --machines 3 --fail 1:2 --pace 700 --wait 500", "second --machines 3 --fail 2:3 --fail 3:0 --pace 1500 --wait 500");
+        }
+
+        private void WatchTwoRows(Process engine, int[] sessions)
+        {
+            console.WaitFor(() => sessions.All(session => (Status(session) ?? "").StartsWith("Running (")), "both rows running");
+            Assert.Equal(new[] { 1, 0 }, sessions.Select(console.IndexOfSession));
+            console.WaitFor(() => Status(sessions[0]) == "Completed", "the first to complete");
+            Assert.StartsWith("Running (", Status(sessions[1]));
+            Assert.True(console.Field<Thread>("ssMonThread").IsAlive);
+            console.WaitFor(() => Status(sessions[1]) == "Completed", "the second to complete");
+            Assert.Equal("2 errors", console.Row(console.IndexOfSession(sessions[0]))[5]);
+            Assert.Equal("4 errors", console.Row(console.IndexOfSession(sessions[1]))[5]);
+            console.WaitFor(() => !console.Field<Thread>("ssMonThread").IsAlive, "the monitor thread to stop");
+            Assert.True(engine.WaitForExit(10000));
+        }
+
+        [Fact]
         public void EngineRunningWhenThePageOpensKeepsTheMonitorForTheFirstMinute()
         {
             string temporary = Directory.CreateDirectory(Path.Combine(console.Data, "forced-tmp")).FullName;
             string data = Directory.CreateDirectory(Path.Combine(console.Data, "forced-data")).FullName;
             string log = Path.Combine(data, "lanss_v9_dashboard.csv");
             Func<string> read = () => File.Exists(log) ? File.ReadAllText(log) : "";
-            Process engine = ConsoleFixture.Run("lnsscomm", "forced --machines 2 --pace 500 --wait 5000", temporary, data);
-            int session = ConsoleFixture.Session(engine);
+            Process engine = ConsoleFixture.Run("lnsscomm", "", temporary, data);
+            int before = ConsoleFixture.Scan(engine, "forced --machines 2 --pace 500 --wait 5000");
             Assert.StartsWith("No console page is listening", ConsoleFixture.Line(engine.StandardError));
             Process host = ConsoleFixture.Run("ManagementConsole.exe", "", temporary, data);
             try
             {
                 console.WaitFor(() => read().Contains("Forced registration is required") && read().Contains("SSMonitor registred."), "the forced registration");
-                console.WaitFor(() => read().Contains("with session ID " + session + " completed!"), "the scan to complete");
+                int typed = ConsoleFixture.Scan(engine, "typed --machines 2 --pace 500 --wait 500");
+                engine.StandardInput.Close();
+                console.WaitFor(() => read().Contains("with session ID " + before + " completed!"), "the first scan to complete");
+                console.WaitFor(() => read().Contains("with session ID " + typed + " completed!"), "the typed scan to complete");
                 Assert.True(engine.WaitForExit(10000));
                 Thread.Sleep(1500);
                 Assert.DoesNotContain("No scans left", read());
@@ -119,27 +151,30 @@ namespace SchedScan.Tests
         }
 
         [Fact]
-        public void StopSelectedScanEndsStoppedInTheEngineAndTheList()
+        public void StopSelectedScansEndStoppedInTheEngineAndTheList()
         {
-            WithEngine("stop-me --machines 30 --pace 400 --wait 500", StopRow);
+            WithEngine(StopRows, "stop-me --machines 30 --pace 400 --wait 500", "stop-me-too --machines 30 --pace 400 --wait 500");
         }
 
-        private void StopRow(Process engine, int session)
+        private void StopRows(Process engine, int[] sessions)
         {
-            console.WaitFor(() => (Status(session) ?? "").StartsWith("Running"), "Running");
-            console.Select(console.IndexOfSession(session));
+            console.WaitFor(() => sessions.All(session => (Status(session) ?? "").StartsWith("Running")), "Running");
+            console.Select(sessions.Select(console.IndexOfSession).ToArray());
             Assert.True(console.Ui(() => console.Field<LinkLabel>("actionStopSelected").Enabled));
 
             console.Click("actionStopSelected");
             console.AnswerMessageBox("Yes");
 
-            console.WaitFor(() => Status(session) == "Stopping" || Status(session) == "Stopped", "Stopping");
-            console.WaitFor(() => Status(session) == "Stopped", "Stopped");
+            console.WaitFor(() => sessions.All(session => Status(session) == "Stopped"), "both Stopped");
             Assert.True(engine.WaitForExit(10000));
-            Assert.Contains("stop requested for session " + session, engine.StandardOutput.ReadToEnd());
-            Assert.Equal(2, console.Ui(() => console.List.Items[console.IndexOfSession(session)].ImageIndex));
+            string output = engine.StandardOutput.ReadToEnd();
+            foreach (int session in sessions)
+            {
+                Assert.Contains("stop requested for session " + session, output);
+                Assert.Equal(2, console.Ui(() => console.List.Items[console.IndexOfSession(session)].ImageIndex));
+            }
             Thread.Sleep(1500);
-            Assert.Equal("Stopped", Status(session));
+            Assert.All(sessions, session => Assert.Equal("Stopped", Status(session)));
         }
 
         [Fact]

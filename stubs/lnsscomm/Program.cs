@@ -1,18 +1,22 @@
-// Stand-in for the scan engine (lnsscomm). It runs one simulated scheduled scan (no network
-// traffic): it adds the session to the database, tells the console page through the page's
-// named pipe, serves the monitors that SSMonitor connects (wire format at the top of
-// 002_NativeInterop/src/NativeInterop/Module1.cs), reports progress, errors and the session's end,
-// and stops at a monitor's stop request.
+// Stand-in for the scan engine (lnsscomm). It runs simulated scheduled scans (no network traffic),
+// each a session of its own and all at the same time: it adds each session to the database, tells
+// the console page through the page's named pipe, reports progress, errors and the session's end to
+// every monitor that SSMonitor registers (wire format at the top of
+// 002_NativeInterop/src/NativeInterop/Module1.cs), and stops a session at a monitor's stop request.
+// It serves the monitors for as long as it runs.
 //
-//   mono lnsscomm.exe TARGET [--machines N] [--profile NAME] [--fail I[:COUNT]]... [--pace MS]
-//                            [--wait MS] [--autoremediation]
+//   mono lnsscomm.exe [SCAN]      then one SCAN a line on standard input, where SCAN is
+//   TARGET [--machines N] [--profile NAME] [--fail I[:COUNT]]... [--pace MS] [--wait MS] [--autoremediation]
 //
 // Machine I (1..N) named by --fail reports COUNT errors (default 1); COUNT 0 reports a network
 // discovery error (IP "N/A"). --pace is the time per machine, --wait the time spent waiting first.
+// Quotes group words. The engine ends at the end of its input, once its scans are done.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Pipes;
+using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using LsapiDotnet;
 using Mono.Data.Sqlite;
@@ -26,37 +30,12 @@ namespace lnsscomm
         private const int ID_INFO_ERRORS = 166;
 
         private static readonly List<BinaryWriter> monitors = new List<BinaryWriter>();
-        private static int session;
-        private static volatile bool stopRequested;
+        private static readonly Dictionary<int, Scan> scans = new Dictionary<int, Scan>();
+        private static string prefix;
 
         public static int Main(string[] args)
         {
-            if (args.Length == 0)
-            {
-                Console.Error.WriteLine("usage: lnsscomm.exe TARGET [--machines N] [--profile NAME] [--fail I[:COUNT]]... [--pace MS] [--wait MS] [--autoremediation]");
-                return 2;
-            }
-            string target = args[0], profile = "Full Scan";
-            int machines = 3, pace = 1000, wait = 3000, autoremediation = 0;
-            Dictionary<int, int> failing = new Dictionary<int, int>();
-            for (int i = 1; i < args.Length; i++)
-            {
-                switch (args[i])
-                {
-                    case "--machines": machines = int.Parse(args[++i]); break;
-                    case "--profile": profile = args[++i]; break;
-                    case "--pace": pace = int.Parse(args[++i]); break;
-                    case "--wait": wait = int.Parse(args[++i]); break;
-                    case "--autoremediation": autoremediation = 1; break;
-                    case "--fail":
-                        string[] fail = args[++i].Split(':');
-                        failing[int.Parse(fail[0])] = fail.Length > 1 ? int.Parse(fail[1]) : 1;
-                        break;
-                    default: Console.Error.WriteLine("unknown option {0}", args[i]); return 2;
-                }
-            }
-
-            string prefix = BrandingLsapi.LoadBrandingString(6) + "_" + BrandingLsapi.LoadBrandingString(8) + "." + BrandingLsapi.LoadBrandingString(9);
+            prefix = BrandingLsapi.LoadBrandingString(6) + "_" + BrandingLsapi.LoadBrandingString(8) + "." + BrandingLsapi.LoadBrandingString(9);
             // The first instance is made on this thread: Mono can deadlock when two threads first
             // initialise its culture data at once.
             string channelName = prefix + "_ssmonitor";
@@ -64,39 +43,116 @@ namespace lnsscomm
             Thread server = new Thread(delegate() { Serve(channel, channelName); });
             server.IsBackground = true;
             server.Start();
+            // Creates the database, if new, before scans write to it at once.
+            OpenDatabase().Dispose();
 
-            long scansId = AddSession(target, profile, autoremediation);
-            Console.WriteLine("session {0}", session);
-            NotifyPage(prefix + "_monitor_ss");
-
-            for (int waited = 0; waited < wait && !stopRequested; waited += 250)
+            List<Thread> running = new List<Thread>();
+            for (string[] words = args; words != null; words = ReadWords())
             {
-                Report(ID_SCAN_INFO_STATUS, 0, machines, -2, "");
-                Sleep(250);
-            }
-            int done = 0;
-            Report(ID_SCAN_INFO_STATUS, 0, Progress(done, machines), machines * pace / 1000, "");
-            for (; done < machines && !stopRequested; )
-            {
-                Sleep(pace);
-                if (stopRequested)
+                if (words.Length == 0)
                 {
-                    break;
+                    continue;
                 }
-                done++;
-                int count;
-                if (failing.TryGetValue(done, out count))
+                Scan scan;
+                try
                 {
-                    Report(ID_INFO_ERRORS, count, Progress(done, machines), 0, count == 0 ? "N/A" : "127.0.0." + done);
+                    scan = new Scan(words);
                 }
-                Report(ID_SCAN_INFO_STATUS, 0, Progress(done, machines), (machines - done) * pace / 1000, "");
+                catch (Exception ex)
+                {
+                    Console.Error.WriteLine(ex.Message);
+                    continue;
+                }
+                running.Add(new Thread(scan.Run));
+                running[running.Count - 1].Start();
             }
-            Report(ID_SCAN_INFO_SESSION_ENDED, 0, Progress(done, machines), 0, "");
-            WriteResults(scansId, done, machines, failing);
-            Console.WriteLine(stopRequested ? "stopped {0}/{1}" : "completed {0}/{1}", done, machines);
+            running.ForEach(thread => thread.Join());
             // Leaves the monitors time to read the last report.
             Thread.Sleep(1500);
             return 0;
+        }
+
+        /// <summary>
+        /// The words of the next line of standard input, or null at its end.
+        /// </summary>
+        private static string[] ReadWords()
+        {
+            string line = Console.ReadLine();
+            return line == null ? null : Regex.Matches(line, "\"[^\"]*\"|\\S+").Cast<Match>().Select(word => word.Value.Trim('"')).ToArray();
+        }
+
+        private class Scan
+        {
+            private readonly string target;
+            private readonly string profile = "Full Scan";
+            private readonly int machines = 3, pace = 1000, wait = 3000, autoremediation = 0;
+            private readonly Dictionary<int, int> failing = new Dictionary<int, int>();
+            private int session;
+            public volatile bool StopRequested;
+
+            public Scan(string[] args)
+            {
+                target = args[0];
+                for (int i = 1; i < args.Length; i++)
+                {
+                    switch (args[i])
+                    {
+                        case "--machines": machines = int.Parse(args[++i]); break;
+                        case "--profile": profile = args[++i]; break;
+                        case "--pace": pace = int.Parse(args[++i]); break;
+                        case "--wait": wait = int.Parse(args[++i]); break;
+                        case "--autoremediation": autoremediation = 1; break;
+                        case "--fail":
+                            string[] fail = args[++i].Split(':');
+                            failing[int.Parse(fail[0])] = fail.Length > 1 ? int.Parse(fail[1]) : 1;
+                            break;
+                        default: throw new ArgumentException("unknown option " + args[i]);
+                    }
+                }
+            }
+
+            public void Run()
+            {
+                long scansId = AddSession(target, profile, autoremediation, out session);
+                lock (scans) scans[session] = this;
+                Console.WriteLine("session {0}", session);
+                NotifyPage(prefix + "_monitor_ss", session);
+
+                for (int waited = 0; waited < wait && !StopRequested; waited += 250)
+                {
+                    Report(session, ID_SCAN_INFO_STATUS, 0, machines, -2, "");
+                    Sleep(250);
+                }
+                int done = 0;
+                Report(session, ID_SCAN_INFO_STATUS, 0, Progress(done, machines), machines * pace / 1000, "");
+                for (; done < machines && !StopRequested; )
+                {
+                    Sleep(pace);
+                    if (StopRequested)
+                    {
+                        break;
+                    }
+                    done++;
+                    int count;
+                    if (failing.TryGetValue(done, out count))
+                    {
+                        Report(session, ID_INFO_ERRORS, count, Progress(done, machines), 0, count == 0 ? "N/A" : "127.0.0." + done);
+                    }
+                    Report(session, ID_SCAN_INFO_STATUS, 0, Progress(done, machines), (machines - done) * pace / 1000, "");
+                }
+                Report(session, ID_SCAN_INFO_SESSION_ENDED, 0, Progress(done, machines), 0, "");
+                WriteResults(scansId, done, machines, failing);
+                lock (scans) scans.Remove(session);
+                Console.WriteLine(StopRequested ? "session {0} stopped {1}/{2}" : "session {0} completed {1}/{2}", session, done, machines);
+            }
+
+            private void Sleep(int milliseconds)
+            {
+                for (int slept = 0; slept < milliseconds && !StopRequested; slept += 50)
+                {
+                    Thread.Sleep(50);
+                }
+            }
         }
 
         private static int Progress(int done, int total)
@@ -104,20 +160,12 @@ namespace lnsscomm
             return done * 65536 + total;
         }
 
-        private static void Sleep(int milliseconds)
-        {
-            for (int slept = 0; slept < milliseconds && !stopRequested; slept += 50)
-            {
-                Thread.Sleep(50);
-            }
-        }
-
         private static SqliteConnection OpenDatabase()
         {
             return StatisticsUI.GenericDbConnection.Open(new CRMIMODULELib.DbConfigClass().GetConnectionString(""));
         }
 
-        private static long AddSession(string target, string profile, int autoremediation)
+        private static long AddSession(string target, string profile, int autoremediation, out int session)
         {
             using (SqliteConnection db = OpenDatabase())
             using (SqliteCommand command = db.CreateCommand())
@@ -181,7 +229,7 @@ namespace lnsscomm
         /// <summary>
         /// Writes the session to the page's pipe and reads back its echo.
         /// </summary>
-        private static void NotifyPage(string pipeName)
+        private static void NotifyPage(string pipeName, int session)
         {
             try
             {
@@ -229,10 +277,15 @@ namespace lnsscomm
                     {
                         lock (monitors) monitors.Add(writer);
                     }
-                    else if (command == 2 && value == session)
+                    else if (command == 2)
                     {
-                        Console.WriteLine("stop requested for session {0}", value);
-                        stopRequested = true;
+                        Scan scan;
+                        lock (scans) scans.TryGetValue(value, out scan);
+                        if (scan != null)
+                        {
+                            Console.WriteLine("stop requested for session {0}", value);
+                            scan.StopRequested = true;
+                        }
                     }
                 }
             }
@@ -242,7 +295,7 @@ namespace lnsscomm
             lock (monitors) monitors.Remove(writer);
         }
 
-        private static void Report(int idInfo, int count, int progressOverall, int estimatedTime, string ip)
+        private static void Report(int session, int idInfo, int count, int progressOverall, int estimatedTime, string ip)
         {
             lock (monitors)
             {

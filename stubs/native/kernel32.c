@@ -50,9 +50,7 @@ bound:
 int ConnectNamedPipe(intptr_t handle, void *overlapped)
 {
     pipe_handle *p = (pipe_handle *)handle;
-    do {
-        p->client_fd = accept(p->listen_fd, NULL, NULL);
-    } while (p->client_fd < 0 && errno == EINTR);
+    p->client_fd = accept(p->listen_fd, NULL, NULL);
     return p->client_fd >= 0;
 }
 
