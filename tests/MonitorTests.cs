@@ -241,8 +241,8 @@ namespace SchedScan.Tests
 
             Assert.Equal(200, console.RowCount);
             Assert.Equal(0, console.IndexOfSession(5000));
-            Assert.Equal(-1, console.IndexOfSession(199));
-            Assert.Equal(199, console.IndexOfSession(200));
+            Assert.Equal(-1, console.IndexOfSession(200));
+            Assert.Equal(199, console.IndexOfSession(199));
             Operate(ENDED, 5000, 2, 2);
         }
     }

@@ -51,6 +51,14 @@ namespace SchedScan.Tests
                 console.Ui(() => console.List.Columns.Cast<ColumnHeader>().Select(c => c.Text).ToArray()));
             Assert.Equal(3, console.Ui(() => console.List.SmallImageList.Images.Count));
             Assert.Contains("SchedScan..ctor: Constructor finished...", console.Log);
+
+            // Setting the logging up as the page's constructor does holds after the source was cleared.
+            Type log = typeof(SchedScanOperations.SchedScan).Assembly.GetType("NorveRio.LANDETROLog");
+            log.GetProperty("Source").SetValue(null, null);
+            log.GetMethod("InitializeLogging").Invoke(null, new object[] { SchedScanOperations.Commons.MODULE_NAME, "dashboard" });
+            int mark = console.Log.Length;
+            console.Type("Refresh");
+            Assert.Contains("\"OperationsScans\",\"SchedScan.LoadOldScansFromDb: Loading old scans from db\"", console.Log.Substring(mark));
         }
 
         [Fact]

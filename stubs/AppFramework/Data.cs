@@ -196,9 +196,15 @@ namespace StatisticsUI
             }
         }
 
+        /// <summary>
+        /// Closing a connection that is closed, or was never opened, does nothing.
+        /// </summary>
         public void Close()
         {
-            connection.Close();
+            if (connection != null)
+            {
+                connection.Close();
+            }
         }
     }
 }

@@ -18,7 +18,10 @@ namespace System.Data.OleDb
 
         public void Close()
         {
-            Database.Close();
+            if (Database != null)
+            {
+                Database.Close();
+            }
         }
     }
 

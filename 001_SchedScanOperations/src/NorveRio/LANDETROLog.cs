@@ -69,6 +69,7 @@ namespace NorveRio
 
         #region private data
         private static string m_strSource = null;
+        private static readonly object m_objSettingsLock = new object();
         private static int m_nLocking = GFILOG_LOCK_PROCESS_SAFE;
         private static string m_strLogFile = null;
         private static string m_strRegistryKey = null;
@@ -110,7 +111,7 @@ namespace NorveRio
             string strBrandingID = LoadBrandingString(PRODUCTNAME_EXTRASHORT);
             string strBrandingMajorVer = LoadBrandingString(PRODUCTNAME_MAJORVER);
             string strBrandingMinorVer, strBrandingRegKey;
-            if (0 != strBrandingID.Length && 0 != strBrandingID.Length)
+            if (0 != strBrandingID.Length && 0 != strBrandingMajorVer.Length)
             {
                 strBrandingMinorVer = LoadBrandingString(PRODUCTNAME_MINORVER);
                 // Compares by value, since both operands are strings. A minor version other than
@@ -137,9 +138,8 @@ namespace NorveRio
 
         public static void InitializeLogging(string Source, string LogFile)
         {
-            // Locks on the current source string object; assigning a new Source swaps that object,
-            // so later callers lock on a different instance.
-            lock (m_strSource)
+            // Locks on an object of its own, which no new Source can swap or clear.
+            lock (m_objSettingsLock)
             {
                 // Null or empty arguments keep the current value, so either part can be set alone.
                 if (null != Source && 0 < Source.Length)
@@ -151,7 +151,7 @@ namespace NorveRio
                     string strBrandingID = LoadBrandingString(PRODUCTNAME_EXTRASHORT);
                     string strBrandingMajorVer = LoadBrandingString(PRODUCTNAME_MAJORVER);
                     string strBrandingMinorVer;
-                    if (0 != strBrandingID.Length && 0 != strBrandingID.Length)
+                    if (0 != strBrandingID.Length && 0 != strBrandingMajorVer.Length)
                     {
                         strBrandingMinorVer = LoadBrandingString(PRODUCTNAME_MINORVER);
                         if ("0" != strBrandingMinorVer)
@@ -201,47 +201,52 @@ namespace NorveRio
                                       m_nOutputType,
                                       m_nLogFileLimit))
                 {
-                    //**************************************
-                    //* its initialized we can now log things
-                    //**************************************
-
-                    //* Buffer the to add the method name to the front of the message
-                    MethodBase method = new StackFrame(2).GetMethod();
-                    string strMessage = method.ReflectedType.Name + "." + method.Name + ": " +
-                                        p_strMessage;
-                    gfilog_AddLogEntry(log.ToUInt32(), p_nLogLevel, phndl, strMessage);
-
-                    //* On errors, print a call stack listing
-                    if (GFILOG_TYPE_ERROR == p_nLogLevel)
+                    try
                     {
-                        gfilog_log_w(log.ToUInt32(), GFILOG_LEVEL_2, 0, IntPtr.Zero, 0,
-                                    "CALL STACK LISTING :", "");
-                        // The same two-frame skip keeps the logger's own frames out of the
-                        // listing.
-                        StackTrace m_stackTrace = new StackTrace(2);
-                        StackFrame[] m_stackframe = m_stackTrace.GetFrames();
+                        //**************************************
+                        //* its initialized we can now log things
+                        //**************************************
 
+                        //* Buffer the to add the method name to the front of the message
+                        MethodBase method = new StackFrame(2).GetMethod();
+                        string strMessage = method.ReflectedType?.Name + "." + method.Name + ": " +
+                                            p_strMessage;
+                        gfilog_AddLogEntry(log.ToUInt32(), p_nLogLevel, phndl, strMessage);
 
-                        foreach (StackFrame frame in m_stackframe)
+                        //* On errors, print a call stack listing
+                        if (GFILOG_TYPE_ERROR == p_nLogLevel)
                         {
-                            string m_strStackCallMessage = "";
+                            gfilog_log_w(log.ToUInt32(), GFILOG_LEVEL_2, 0, IntPtr.Zero, 0,
+                                        "CALL STACK LISTING :", "");
+                            // The same two-frame skip keeps the logger's own frames out of the
+                            // listing.
+                            StackTrace m_stackTrace = new StackTrace(2);
+                            StackFrame[] m_stackframe = m_stackTrace.GetFrames();
 
-                            m_strStackCallMessage = frame.GetMethod().ReflectedType.Name +
-                                                    "." + frame.GetMethod().Name;
 
-                            gfilog_log_w(log.ToUInt32(), GFILOG_LEVEL_2,
-                                        0, IntPtr.Zero, 0, m_strStackCallMessage, "");
+                            foreach (StackFrame frame in m_stackframe)
+                            {
+                                string m_strStackCallMessage = "";
+
+                                m_strStackCallMessage = frame.GetMethod().ReflectedType?.Name +
+                                                        "." + frame.GetMethod().Name;
+
+                                gfilog_log_w(log.ToUInt32(), GFILOG_LEVEL_2,
+                                            0, IntPtr.Zero, 0, m_strStackCallMessage, "");
+                            }
+
+                            gfilog_log_w(log.ToUInt32(), GFILOG_LEVEL_2, 0, IntPtr.Zero, 0,
+                                        "CALL STACK LISTING END.", "");
+
                         }
-
-                        gfilog_log_w(log.ToUInt32(), GFILOG_LEVEL_2, 0, IntPtr.Zero, 0,
-                                    "CALL STACK LISTING END.", "");
-
                     }
-
-                    //*********************************
-                    //* We are done logging, close log
-                    //*********************************
-                    gfilog_stop(log.ToUInt32());
+                    finally
+                    {
+                        //*********************************
+                        //* We are done logging, close log
+                        //*********************************
+                        gfilog_stop(log.ToUInt32());
+                    }
                 }
             }
         }
@@ -254,16 +259,16 @@ namespace NorveRio
         /// <returns>The branding string if found, otherwise an empty string</returns>
         private static string LoadBrandingString(int StringID)
         {
+            IntPtr BUFFER = IntPtr.Zero;
             try
             {
                 // 2048 bytes hold the 1024 UTF-16 characters passed as the maximum, so both sizes
                 // must change together.
-                IntPtr BUFFER = Marshal.AllocHGlobal(2048);
+                BUFFER = Marshal.AllocHGlobal(2048);
                 LoadBrandingString(StringID, BUFFER, 1024);
                 // Reads up to the first null character, so the native call must terminate the
                 // string within the buffer.
                 string m_strResult = Marshal.PtrToStringUni(BUFFER);
-                Marshal.FreeHGlobal(BUFFER);
                 return m_strResult;
             }
             catch (Exception)
@@ -271,6 +276,10 @@ namespace NorveRio
                 // Any failure, including a missing branding DLL, gives an empty string, which
                 // callers treat as "no branding".
                 return "";
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(BUFFER);
             }
         }
         #endregion

@@ -495,13 +495,14 @@ namespace SchedScanOperations
 
     private void LoadOldScansFromDb()
     {
+        StatisticsUI.GenericDbConnection dbConnection = null;
         try
         {
             LANDETROLog.LogInfo("Loading old scans from db");
 
             listViewAllScans.Items.Clear();
 
-            StatisticsUI.GenericDbConnection dbConnection = new StatisticsUI.GenericDbConnection();
+            dbConnection = new StatisticsUI.GenericDbConnection();
             dbConnection.Connect();
 
             CRMIMODULELib.ScheduleScanConfig configData = new CRMIMODULELib.ScheduleScanConfig();
@@ -617,6 +618,11 @@ namespace SchedScanOperations
         {
             LANDETROLog.LogError("Exception caught: {0}", ex.Message);
         }
+        finally
+        {
+            if (dbConnection != null)
+                dbConnection.Close();
+        }
     }
 
     /// <summary>
@@ -626,6 +632,7 @@ namespace SchedScanOperations
     private int GetCacheErrorCount(string scansId)
     {
         int errorCount = 0;
+        StatisticsUI.GenericDbConnection dbConnection = null;
         try
         {
             // An empty ID skips the query entirely.
@@ -634,7 +641,7 @@ namespace SchedScanOperations
 
             int scanId = Convert.ToInt32(scansId);
 
-            StatisticsUI.GenericDbConnection dbConnection = new StatisticsUI.GenericDbConnection();
+            dbConnection = new StatisticsUI.GenericDbConnection();
             dbConnection.Connect();
 
             DataSet dsDescriptions = dbConnection.GetDataSet(String.Format(QUERY_LoadCacheNames,scanId));
@@ -656,6 +663,11 @@ namespace SchedScanOperations
         catch (Exception ex)
         {
             LANDETROLog.LogError("Exception caught: {0}", ex.Message);
+        }
+        finally
+        {
+            if (dbConnection != null)
+                dbConnection.Close();
         }
 
         return errorCount;
@@ -861,7 +873,7 @@ namespace SchedScanOperations
                     this.ssMonQueue.Add(scanMsg);
                     listSize = ssMonQueue.Count;
                 }
-                LANDETROLog.LogInfo("SSMonCallback - Added new status message to queue. Messages in queue {0}", ssMonQueue.Count);
+                LANDETROLog.LogInfo("SSMonCallback - Added new status message to queue. Messages in queue {0}", listSize);
             }
         }
         catch (Exception ex)
@@ -934,12 +946,13 @@ namespace SchedScanOperations
         wstrProfile = "";
         wstrCreatedOn = "";
         wstrAutoRemediation = "";
+        OleDbConnection dbConnection = null;
         try
         {
             CRMIMODULELib.DbConfig databaseConfig = new CRMIMODULELib.DbConfigClass();
             string strConnectionString = databaseConfig.GetConnectionString(CONNECTION_KEY);
 
-            OleDbConnection dbConnection = new OleDbConnection();
+            dbConnection = new OleDbConnection();
             dbConnection.ConnectionString = strConnectionString;
             dbConnection.Open();
             string strQuery = String.Format(QUERY_GetScansDetails, p_wstrScanSession);
@@ -975,6 +988,11 @@ namespace SchedScanOperations
         catch (Exception ex)
         {
             LANDETROLog.LogError("Exception caught: {0}", ex);
+        }
+        finally
+        {
+            if (dbConnection != null)
+                dbConnection.Close();
         }
     }
 
@@ -1140,14 +1158,14 @@ namespace SchedScanOperations
 
             if (position == -1)
             {
-                // Keeps the list at no more than MAX_SCAN_LIST_ITEMS rows. With the default of
-                // 200, the item at index 198 is removed before the new row is inserted at index 0,
-                // so the count stays at 200.
-                if (listViewAllScans.Items.Count >= MAX_SCAN_LIST_ITEMS)
+                // Keeps the list at no more than MAX_SCAN_LIST_ITEMS rows. The last rows are removed
+                // until one place is left for the new row, which is inserted at index 0, so with the
+                // default of 200 the count ends at 200.
+                while (listViewAllScans.Items.Count >= MAX_SCAN_LIST_ITEMS)
                 {
-                    LANDETROLog.LogWarning("OperateMessage - The maximum number of scans have been reached, removing scan at position {0}...", MAX_SCAN_LIST_ITEMS - 2);
+                    LANDETROLog.LogWarning("OperateMessage - The maximum number of scans have been reached, removing scan at position {0}...", listViewAllScans.Items.Count - 1);
 
-                    listViewAllScans.Items.RemoveAt(MAX_SCAN_LIST_ITEMS - 2);
+                    listViewAllScans.Items.RemoveAt(listViewAllScans.Items.Count - 1);
                 }
                 
 
