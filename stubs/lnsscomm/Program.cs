@@ -2,7 +2,7 @@
 // each a session of its own and all at the same time: it adds each session to the database, tells
 // the console page through the page's named pipe, reports progress, errors and the session's end to
 // every monitor that SSMonitor registers (wire format at the top of
-// SSMonitor/src/NativeInterop/Module1.cs), and stops a session at a monitor's stop request.
+// SSMonitor/src/NativeInterop/NativeMonitor.cs), and stops a session at a monitor's stop request.
 // It serves the monitors for as long as it runs.
 //
 //   mono lnsscomm.exe [SCAN]      then one SCAN a line on standard input, where SCAN is

@@ -8,7 +8,7 @@ namespace NativeInterop {
     /// Size 4 must match the native type, which managed code only handles by pointer. Copying and
     /// releasing go through the native functions below.
     /// </summary>
-    [MiscellaneousBits(((int)(64)))]
+    [MiscellaneousBits(64)]
     [DebugInfoInPDB()]
     [NativeCppClass()]
     [StructLayout(LayoutKind.Sequential, Size=4)]
@@ -17,13 +17,13 @@ namespace NativeInterop {
         // Native accessor for operator=
         [SpecialName()]
         unsafe public static void AssignFrom(NativeHandle* s, NativeHandle* t) {
-            Module1.km(s, t) ;
+            NativeMonitor.AssignNativeHandle(s, t);
         }
         
         // Native accessor for the destructor
         [SpecialName()]
         unsafe public static void Release(NativeHandle* s) {
-            Module1.kn(s) ;
+            NativeMonitor.ReleaseNativeHandle(s);
         }
     }
 }

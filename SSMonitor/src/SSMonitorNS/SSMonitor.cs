@@ -18,18 +18,18 @@ namespace SSMonitorNS
             // one all-default report before the engine starts.
             ssMonitorCallback(ssMonData);
 
-            Module1.ProcessInit();
-            Module1.RegisterMonitor(1);
+            NativeMonitor.ProcessInit();
+            NativeMonitor.RegisterMonitor(1);
         }
 
         public void StopScan(int scanSession)
         {
-            Module1.SendStopScan(scanSession);
+            NativeMonitor.SendStopScan(scanSession);
         }
 
         public void StopSSMonitor()
         {
-            Module1.ProcessUnInit();
+            NativeMonitor.ProcessUnInit();
         }
     }
 }

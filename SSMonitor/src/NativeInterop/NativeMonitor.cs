@@ -17,7 +17,7 @@ using LsapiDotnet;
 
 namespace NativeInterop
 {
-    internal static class Module1
+    internal static class NativeMonitor
     {
         private const int CMD_REGISTER_MONITOR = 1;
         private const int CMD_STOP_SCAN = 2;
@@ -25,12 +25,12 @@ namespace NativeInterop
         private static NamedPipeClientStream channel;
         private static BinaryWriter writer;
 
-        unsafe internal static void km(NativeHandle* s, NativeHandle* t)
+        unsafe internal static void AssignNativeHandle(NativeHandle* s, NativeHandle* t)
         {
             *(int*)s = *(int*)t;
         }
 
-        unsafe internal static void kn(NativeHandle* s)
+        unsafe internal static void ReleaseNativeHandle(NativeHandle* s)
         {
             *(int*)s = 0;
         }
