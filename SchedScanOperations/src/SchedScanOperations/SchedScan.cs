@@ -140,7 +140,7 @@ namespace SchedScanOperations
     private System.Windows.Forms.ToolStripMenuItem mniViewScanResults;
     private System.Windows.Forms.ToolStripMenuItem mniCustomizeView;
     private LandetroAppFramework.UI.ActionLinkLabel commonTaskCustomizeView;
-    private System.Windows.Forms.ToolStripSeparator toolStripMenuItem1;
+    private System.Windows.Forms.ToolStripSeparator toolStripSeparator1;
     private System.Windows.Forms.ToolStripMenuItem newScheduledScanToolStripMenuItem;
     private System.Windows.Forms.ToolStripMenuItem newCustomSoftwareDeploymentToolStripMenuItem;
     private LandetroAppFramework.UI_Controls.ActionsNavigationPanelEx navHelp;
@@ -940,7 +940,7 @@ namespace SchedScanOperations
     /// All outputs start as empty strings. If the session is missing or the query fails, the caller
     /// still adds a row, with an empty target, profile and start time.
     /// </summary>
-    private void GetScanData(int p_wstrScanSession, out string wstrTarget, out string wstrProfile, out string wstrCreatedOn, out string wstrAutoRemediation)
+    private void GetScanData(int p_nScanSession, out string wstrTarget, out string wstrProfile, out string wstrCreatedOn, out string wstrAutoRemediation)
     {
         wstrTarget = "";
         wstrProfile = "";
@@ -955,7 +955,7 @@ namespace SchedScanOperations
             dbConnection = new OleDbConnection();
             dbConnection.ConnectionString = strConnectionString;
             dbConnection.Open();
-            string strQuery = String.Format(QUERY_GetScansDetails, p_wstrScanSession);
+            string strQuery = String.Format(QUERY_GetScansDetails, p_nScanSession);
 
             OleDbDataAdapter dataAdapter = new OleDbDataAdapter(strQuery, dbConnection);
 
@@ -1738,7 +1738,7 @@ namespace SchedScanOperations
         ModuleComm("ScheduleScanUI", 0);
     }
 
-    private void listViewAuditScans_SelectedIndexChanged(object sender, EventArgs e)
+    private void listViewAllScans_SelectedIndexChanged(object sender, EventArgs e)
     {
         this.UpdateActionLinksState();
     }
@@ -2073,7 +2073,7 @@ namespace SchedScanOperations
         this.mniStopSelectedScans = new System.Windows.Forms.ToolStripMenuItem();
         this.mniViewRemediation = new System.Windows.Forms.ToolStripMenuItem();
         this.mniViewScanResults = new System.Windows.Forms.ToolStripMenuItem();
-        this.toolStripMenuItem1 = new System.Windows.Forms.ToolStripSeparator();
+        this.toolStripSeparator1 = new System.Windows.Forms.ToolStripSeparator();
         this.newScheduledScanToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
         this.newCustomSoftwareDeploymentToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
         this.mniCustomizeView = new System.Windows.Forms.ToolStripMenuItem();
@@ -2239,7 +2239,7 @@ namespace SchedScanOperations
         this.listViewAllScans.View = System.Windows.Forms.View.Details;
         this.listViewAllScans.DrawColumnHeader += new System.Windows.Forms.DrawListViewColumnHeaderEventHandler(this.listViewAllScans_DrawColumnHeader);
         this.listViewAllScans.ContextMenuStripChanged += new System.EventHandler(this.listViewAllScans_ContextMenuStripChanged);
-        this.listViewAllScans.SelectedIndexChanged += new System.EventHandler(this.listViewAuditScans_SelectedIndexChanged);
+        this.listViewAllScans.SelectedIndexChanged += new System.EventHandler(this.listViewAllScans_SelectedIndexChanged);
         this.listViewAllScans.MouseMove += new System.Windows.Forms.MouseEventHandler(this.listViewAllScans_MouseMove);
         this.listViewAllScans.MouseDown += new System.Windows.Forms.MouseEventHandler(this.listViewAllScans_MouseDown);
         this.listViewAllScans.DrawSubItem += new System.Windows.Forms.DrawListViewSubItemEventHandler(this.listViewAllScans_DrawSubItem);
@@ -2278,11 +2278,11 @@ namespace SchedScanOperations
             this.mniStopSelectedScans,
             this.mniViewRemediation,
             this.mniViewScanResults,
-            this.toolStripMenuItem1,
+            this.toolStripSeparator1,
             this.newScheduledScanToolStripMenuItem,
             this.newCustomSoftwareDeploymentToolStripMenuItem,
             this.mniCustomizeView});
-        this.contextMenuScans.Name = "contextMenuDeploy";
+        this.contextMenuScans.Name = "contextMenuScans";
         resources.ApplyResources(this.contextMenuScans, "contextMenuScans");
         this.contextMenuScans.Opening += new System.ComponentModel.CancelEventHandler(this.contextMenuScans_Opening);
         // 
@@ -2304,10 +2304,10 @@ namespace SchedScanOperations
         resources.ApplyResources(this.mniViewScanResults, "mniViewScanResults");
         this.mniViewScanResults.Click += new System.EventHandler(this.mniViewScanResults_Click);
         // 
-        // toolStripMenuItem1
+        // toolStripSeparator1
         // 
-        this.toolStripMenuItem1.Name = "toolStripMenuItem1";
-        resources.ApplyResources(this.toolStripMenuItem1, "toolStripMenuItem1");
+        this.toolStripSeparator1.Name = "toolStripSeparator1";
+        resources.ApplyResources(this.toolStripSeparator1, "toolStripSeparator1");
         // 
         // newScheduledScanToolStripMenuItem
         // 
@@ -2387,7 +2387,7 @@ namespace SchedScanOperations
             this.mniNewScheduledScan,
             this.mniNewCustomSoftwareDeployment,
             this.mniCustomizeViewDlg});
-        this.contextMenuNode.Name = "contextMenuSecurityScans";
+        this.contextMenuNode.Name = "contextMenuNode";
         resources.ApplyResources(this.contextMenuNode, "contextMenuNode");
         // 
         // mniNewScheduledScan
