@@ -551,12 +551,12 @@ namespace SchedScanOperations
                 if (dr["ScansEnded"].ToString() == "1")
                 {
                     item.SubItems.Add(Properties.Resources.IDS_Completed);
-                    item.ImageIndex = 1;
+                    item.ImageIndex = (int)IconIndices.ScansStatus_Completed;
                 }
                 else
                 {
                     item.SubItems.Add(Properties.Resources.IDS_Incomplete);
-                    item.ImageIndex = 2;
+                    item.ImageIndex = (int)IconIndices.ScansStatus_Failed;
                 }
 
                 item.SubItems.Add(Properties.Resources.IDS_NA);
@@ -1057,7 +1057,7 @@ namespace SchedScanOperations
 
                     // Image 0 marks a running scan, 1 a completed scan and 2 a stopped or
                     // incomplete scan, following the imageListMain keys.
-                    li.ImageIndex = 0;
+                    li.ImageIndex = (int)IconIndices.ScansStatus_InPorgess;
 
                     TScanObject tso = new TScanObject();
                     tso.scanSession = p_scanMsg.scanSession;
@@ -1187,7 +1187,7 @@ namespace SchedScanOperations
                 li1.SubItems.Add(string.Format(Properties.Resources.IDS_Errors, "0"));
                 li1.SubItems[5].Tag = 0;
                 li1.SubItems.Add(strAutoRemediation);
-                li1.ImageIndex = 0;
+                li1.ImageIndex = (int)IconIndices.ScansStatus_InPorgess;
 
                 TScanObject tso = new TScanObject();
                 tso.scanSession = p_scanMsg.scanSession;
@@ -1257,16 +1257,16 @@ namespace SchedScanOperations
                     if (strStatus1 == Properties.Resources.IDS_Completed)
                     {
                         LANDETROLog.LogInfo("OperateMessage - Scheduled scan {0} with session ID {1} completed!", li1.Text, ((TScanObject)li1.Tag).scanSession);
-                        li1.ImageIndex = 1;
+                        li1.ImageIndex = (int)IconIndices.ScansStatus_Completed;
                     }
                     else if (strStatus1 == Properties.Resources.IDS_Stopped)
                     {
                         LANDETROLog.LogInfo("OperateMessage - Scheduled scan {0} with session ID {1} was stopped by user!", li1.Text, ((TScanObject)li1.Tag).scanSession);
-                        li1.ImageIndex = 2;
+                        li1.ImageIndex = (int)IconIndices.ScansStatus_Failed;
                     }
                     else
                     {
-                        li1.ImageIndex = 0;
+                        li1.ImageIndex = (int)IconIndices.ScansStatus_InPorgess;
                     }
                 }
             }
