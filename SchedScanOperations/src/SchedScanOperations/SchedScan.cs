@@ -506,12 +506,11 @@ namespace SchedScanOperations
             dbConnection.Connect();
 
             CRMIMODULELib.ScheduleScanConfig configData = new CRMIMODULELib.ScheduleScanConfig();
-            string strTmp = ((IScheduleScanConfig)configData).GetProperty("NumberOfOldScansToLoad");
             // NumberOfOldScansToLoad selects the query. 0 loads all scheduled scans, N > 0 loads
             // the newest N, and N < 0 loads scans created within the last |N| days. For example,
             // -7 gives CreatedOn > Now()-7. A non-numeric value throws, and the list stays empty
             // because it was already cleared.
-            int numberOfScansToLoad = Convert.ToInt32(strTmp);
+            int numberOfScansToLoad = Convert.ToInt32(configData.GetProperty("NumberOfOldScansToLoad"));
             string queryAccess = QUERY_LoadAllScans;
             string querySql = queryAccess;
             if (numberOfScansToLoad == 0)
@@ -851,8 +850,7 @@ namespace SchedScanOperations
                     scanMsg.waiting = false;
                 }
 
-                TimeSpan span = new TimeSpan(0, 0, RoundEstimatedTime(uiData.nEstimatedTime));
-                scanMsg.remainingTime = span;
+                scanMsg.remainingTime = new TimeSpan(0, 0, RoundEstimatedTime(uiData.nEstimatedTime));
                 
                 scanMsg.scanSession = uiData.nScanSession;
                 scanMsg.wstrIP = strIP;
