@@ -191,10 +191,10 @@ namespace NorveRio
             if (null != m_strSource && null != m_strLogFile)
             {
                 UIntPtr log = UIntPtr.Zero;
-                string phndl = m_strSource;
+                string strSource = m_strSource;
                 if (gfilog_start_ex_w(ref log,
                                       RequestWithReg,
-                                      phndl,
+                                      strSource,
                                       m_nLocking,
                                       m_strLogFile,
                                       m_strRegistryKey,
@@ -211,7 +211,7 @@ namespace NorveRio
                         MethodBase method = new StackFrame(2).GetMethod();
                         string strMessage = method.ReflectedType?.Name + "." + method.Name + ": " +
                                             p_strMessage;
-                        gfilog_AddLogEntry(log.ToUInt32(), p_nLogLevel, phndl, strMessage);
+                        gfilog_AddLogEntry(log.ToUInt32(), p_nLogLevel, strSource, strMessage);
 
                         //* On errors, print a call stack listing
                         if (GFILOG_TYPE_ERROR == p_nLogLevel)
@@ -220,19 +220,17 @@ namespace NorveRio
                                         "CALL STACK LISTING :", "");
                             // The same two-frame skip keeps the logger's own frames out of the
                             // listing.
-                            StackTrace m_stackTrace = new StackTrace(2);
-                            StackFrame[] m_stackframe = m_stackTrace.GetFrames();
+                            StackTrace stackTrace = new StackTrace(2);
+                            StackFrame[] stackFrames = stackTrace.GetFrames();
 
 
-                            foreach (StackFrame frame in m_stackframe)
+                            foreach (StackFrame frame in stackFrames)
                             {
-                                string m_strStackCallMessage = "";
-
-                                m_strStackCallMessage = frame.GetMethod().ReflectedType?.Name +
-                                                        "." + frame.GetMethod().Name;
+                                string strStackCallMessage = frame.GetMethod().ReflectedType?.Name +
+                                                             "." + frame.GetMethod().Name;
 
                                 gfilog_log_w(log.ToUInt32(), GFILOG_LEVEL_2,
-                                            0, IntPtr.Zero, 0, m_strStackCallMessage, "");
+                                            0, IntPtr.Zero, 0, strStackCallMessage, "");
                             }
 
                             gfilog_log_w(log.ToUInt32(), GFILOG_LEVEL_2, 0, IntPtr.Zero, 0,
@@ -268,8 +266,7 @@ namespace NorveRio
                 LoadBrandingString(StringID, BUFFER, 1024);
                 // Reads up to the first null character, so the native call must terminate the
                 // string within the buffer.
-                string m_strResult = Marshal.PtrToStringUni(BUFFER);
-                return m_strResult;
+                return Marshal.PtrToStringUni(BUFFER);
             }
             catch (Exception)
             {
